@@ -25,7 +25,7 @@ public class ChangeSprite : MonoBehaviour
     {
         // The keys are set here in Awake so they are in place before this component reads any
         // saved value.
-        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4", "KEY_PLACEHOLDER_5" };
+        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4" };
 
         uim = GameObject.Find("UI").GetComponent<UIManager>();
         sr = GetComponent<SpriteRenderer>();

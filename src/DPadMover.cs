@@ -20,7 +20,7 @@ public class DPadMover : MonoBehaviour {
     {
         // Link must be assigned in the Inspector, because Awake dereferences it before the
         // fallback search in Start runs.
-        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4", "KEY_PLACEHOLDER_5" };
+        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4" };
 
         trn = transform;
         set = trn.parent;

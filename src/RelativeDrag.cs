@@ -43,8 +43,7 @@ public class RelativeDrag : MonoBehaviour
         {
             this.gameObject.SetActive(false);
         }
-            // The sensitivity is read as an int while OptionManager stores it as a float.
-            speedMagnification = EncryptedPlayerPrefs.GetInt("LRWSensitive" + 4, 2);
+            speedMagnification = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + 4, 2);
     }
 
     void Start()

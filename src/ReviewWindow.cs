@@ -17,13 +17,13 @@ public class ReviewWindow : MonoBehaviour
         }
     }
     /// <summary>
-    /// Two seconds after the window closes, the coin drop shows only if Yes was called; it hides
-    /// again two seconds after that. MonoBehaviour.StartCoroutine fails on an inactive GameObject,
-    /// so this call needs the object itself to stay active.
+    /// Three seconds after the window closes, the coin drop shows only if Yes was called; it hides
+    /// again two seconds after that. The window is inactive by now, so the wait runs on the UI's
+    /// UIManager, which stays active.
     /// </summary>
     private void OnDisable()
     {
-        StartCoroutine(Disable());
+        GameObject.Find("UI").GetComponent<UIManager>().StartCoroutine(Disable());
     }
 
 

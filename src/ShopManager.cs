@@ -30,7 +30,7 @@ public class ShopManager : MonoBehaviour {
     public bool pMode = true;
 
     void Awake() {
-        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4", "KEY_PLACEHOLDER_5" };
+        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4" };
         isPurchasedPattern = new bool[patternName.Length];
         isPurchasedCharacters = new bool[characterName.Length];
         isCheckedPattern = new bool[patternName.Length];
@@ -184,7 +184,7 @@ public class ShopManager : MonoBehaviour {
     /// </summary>
     public void SaveCheckPattern(int index) {
         int a = 0;
-        for (int i = 0; i < 20; i++) {
+        for (int i = 0; i < patternName.Length; i++) {
             if (isCheckedPattern[i]) a++;
         }
         if ((isCheckedPattern[index] && a > 10) || (!isCheckedPattern[index] && a > 9)) {

@@ -15,7 +15,7 @@ public class TiltMover : MonoBehaviour
 	void Awake()
 	{
 		EncryptedPlayerPrefs.keys = new string[]
-		{"KEY_PLACEHOLDER_1","KEY_PLACEHOLDER_2","KEY_PLACEHOLDER_3","KEY_PLACEHOLDER_4","KEY_PLACEHOLDER_5"};
+		{"KEY_PLACEHOLDER_0","KEY_PLACEHOLDER_1","KEY_PLACEHOLDER_2","KEY_PLACEHOLDER_3","KEY_PLACEHOLDER_4"};
 		trn = transform;
 		prs = Link.transform;
 		r2d = Link.GetComponent<Rigidbody2D>();
@@ -24,7 +24,7 @@ public class TiltMover : MonoBehaviour
 		tiltPivot = EncryptedPlayerPrefs.GetFloat("TiltPivot", 0.3f);
         if (EncryptedPlayerPrefs.GetInt("LRW", 0) != 5)
             gameObject.SetActive(false);
-		speedMagnification = EncryptedPlayerPrefs.GetInt("Sensitive" + 5, 10);
+		speedMagnification = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + 5, 10);
 		// -1 is SleepTimeout.NeverSleep. Tilt play has no touches to keep the screen awake.
 		Screen.sleepTimeout = -1;
 	}

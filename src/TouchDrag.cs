@@ -25,7 +25,7 @@ public class TouchDrag : MonoBehaviour
     void Awake()
     {
         EncryptedPlayerPrefs.keys = new string[]
-        {"KEY_PLACEHOLDER_1","KEY_PLACEHOLDER_2","KEY_PLACEHOLDER_3","KEY_PLACEHOLDER_4","KEY_PLACEHOLDER_5"};
+        {"KEY_PLACEHOLDER_0","KEY_PLACEHOLDER_1","KEY_PLACEHOLDER_2","KEY_PLACEHOLDER_3","KEY_PLACEHOLDER_4"};
 		trn = transform;
         // The object's starting x scale also multiplies the movement speed.
         size = trn.localScale.x;
@@ -33,7 +33,7 @@ public class TouchDrag : MonoBehaviour
         r2d = Link.GetComponent<Rigidbody2D>();
         if (EncryptedPlayerPrefs.GetInt("LRW", 0) != 3)
             gameObject.SetActive(false);
-		speedMagnification = EncryptedPlayerPrefs.GetInt("Sensitive" + 3, 10);
+		speedMagnification = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + 3, 10);
     }
 
     // Use this for initialization

@@ -128,7 +128,7 @@ public class Turret : MonoBehaviour {
 		Application.targetFrameRate = 60;
 		// The canvas is scaled against a 683-wide reference. A 1366-wide screen gives 2.
 		canvasScaler.scaleFactor = Screen.width / 683f;
-		EncryptedPlayerPrefs.keys = new string[] {"KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4", "KEY_PLACEHOLDER_5"};
+		EncryptedPlayerPrefs.keys = new string[] {"KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4"};
 		player = GameObject.FindWithTag ("Player");
 		// The main scene runs as an attract mode. A dummy tagged Player stands in as the aim
 		// target, and ResetCounter moves it every 5 s.
@@ -409,6 +409,12 @@ public class Turret : MonoBehaviour {
 		// Achievements are reported only when signed in to Google Play Games.
 		if(Social.localUser.authenticated) {
 			GPGSMng.GetInstance().ReportAchievements();
+		}
+	}
+
+	void Update() {
+		if(!GameManager.bPause) {
+			Crash();
 		}
 	}
 
