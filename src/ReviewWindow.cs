@@ -6,6 +6,7 @@ public class ReviewWindow : MonoBehaviour
 {
 
     bool yes = false;
+    UIManager ui;
     public Sprite en;
     public GameObject coinDrop;
 
@@ -23,7 +24,8 @@ public class ReviewWindow : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        GameObject.Find("UI").GetComponent<UIManager>().StartCoroutine(Disable());
+        ui = GameObject.Find("UI").GetComponent<UIManager>();
+        ui.StartCoroutine(Disable());
     }
 
 
@@ -45,7 +47,7 @@ public class ReviewWindow : MonoBehaviour
         if (yes)
         {
             coinDrop.SetActive(true);
-            StartCoroutine(Close());
+            ui.StartCoroutine(Close());
         }
     }
 }

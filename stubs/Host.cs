@@ -143,7 +143,7 @@ namespace UnityEngine
 
         public static IEnumerable<KeyValuePair<string, object>> Prefs() => PlayerPrefs.values.OrderBy(p => p.Key, StringComparer.Ordinal);
 
-        /// <summary>For tests: no scene, no saved values, nobody signed in, no input, time running.</summary>
+        /// <summary>For tests: no scene, no saved values, nobody signed in, no input, time running, repeatable randoms.</summary>
         public static void Reset()
         {
             Unload();
@@ -153,6 +153,7 @@ namespace UnityEngine
             Input.pressed.Clear();
             Input.acceleration = Vector3.zero;
             Time.timeScale = 1;
+            Random.rng = new System.Random(0);
             quit = false;
             pendingLoad = null;
         }
@@ -231,7 +232,7 @@ namespace UnityEngine
                 }
                 objects.Remove(t.owner);
             }
-            g.transform.Attach(null);
+            tree[0].Attach(null);
         }
 
         /// <summary>Calls a life-cycle method when the script has one; an exception is printed and the frame goes on.</summary>
@@ -281,7 +282,7 @@ namespace UnityEngine
         {
             if (!m.owner.activeInHierarchy)
             {
-                LogError("Coroutine couldn't be started because the the game object '" + m.name + "' is inactive!");
+                LogError("Coroutine couldn't be started because the game object '" + m.name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { owner = m, routine = routine, name = name };
