@@ -154,7 +154,7 @@ public class OptionManager : MonoBehaviour
 
         // Each control mode has its own sensitivity key, "LRWSensitive" followed by the mode
         // number, and shows 2 when the key is unset.
-        txtSensitivity.text = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + selectedMode, fSensitive) + "";
+        txtSensitivity.text = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + selectedMode, 2) + "";
 
         // Every mode sprite is dimmed to 40% alpha, and then only the selected mode is drawn at
         // full opacity.

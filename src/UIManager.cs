@@ -15,12 +15,7 @@ public class UIManager : MonoBehaviour
 
     void Awake()
     {
-        EncryptedPlayerPrefs.keys = new string[5];
-        EncryptedPlayerPrefs.keys[0] = "KEY_PLACEHOLDER_0";
-        EncryptedPlayerPrefs.keys[1] = "KEY_PLACEHOLDER_1";
-        EncryptedPlayerPrefs.keys[2] = "KEY_PLACEHOLDER_2";
-        EncryptedPlayerPrefs.keys[3] = "KEY_PLACEHOLDER_3";
-        EncryptedPlayerPrefs.keys[4] = "KEY_PLACEHOLDER_4";
+        EncryptedPlayerPrefs.keys = new string[] { "KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4" };
 
         GPGSMng.GetInstance().Login();
     }

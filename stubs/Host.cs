@@ -256,7 +256,7 @@ namespace UnityEngine
 
         static void Report(Exception e, string where)
         {
-            var frame = new System.Diagnostics.StackTrace(e, true).GetFrames().FirstOrDefault(f => f.GetFileName() != null);
+            var frame = new System.Diagnostics.StackTrace(e, true).GetFrames().FirstOrDefault(f => f.GetFileName() != null && f.GetMethod()?.DeclaringType?.Assembly != typeof(Host).Assembly);
             LogError(e.GetType().Name + ": " + e.Message + " (" + where + (frame == null ? "" : ", " + System.IO.Path.GetFileName(frame.GetFileName()) + ":" + frame.GetFileLineNumber()) + ")");
         }
 
