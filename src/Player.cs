@@ -144,8 +144,8 @@ public class Player : MonoBehaviour
         StartCoroutine(Plus(3));
     }
     /// <summary>
-    /// Plus flies a heart sprite to the slot of the next heart and then relights the hearts. The
-    /// slot index comes from the life count, so it must stay below 10, or the lifeSR lookup throws.
+    /// Plus flies a heart sprite to the slot of the heart just added, one below the life count, and
+    /// then relights the hearts.
     /// When count is above 1, it adds another heart and repeats, so Plus(3) after Resurrect grants
     /// three hearts in total.
     /// </summary>
@@ -155,9 +155,9 @@ public class Player : MonoBehaviour
         Transform trs = heart.transform;
         trs.position = transform.position;
         yield return new WaitForSeconds(0.1f);
-        while (Vector2.Distance(trs.position, lifeSR[(int)((maximum - pig) * pgg)].transform.position) > 0.1)
+        while (Vector2.Distance(trs.position, lifeSR[(int)((maximum - pig) * pgg) - 1].transform.position) > 0.1)
         {
-            heart.transform.Translate((lifeSR[(int)((maximum - pig) * pgg)].transform.position - trs.position) * 0.05f);
+            heart.transform.Translate((lifeSR[(int)((maximum - pig) * pgg) - 1].transform.position - trs.position) * 0.05f);
             yield return new WaitForEndOfFrame();
         }
         heart.GetComponent<SpriteRenderer>().enabled = false;
