@@ -13,7 +13,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public bool isVisible { get; internal set; }
+        internal bool isVisible;
     }
 
     public class SpriteRenderer : Renderer
@@ -35,17 +35,17 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1;
 
-        public void AddForce(Vector2 force) => velocity += force * (Time.fixedDeltaTime / mass);
+        /// <summary>A force over one physics step of 0.02 s on a body of mass 1.</summary>
+        public void AddForce(Vector2 force) => velocity += force * 0.02f;
     }
 
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public string state { get; private set; }
 
-        public void Play(string stateName) => state = stateName;
+        /// <summary>Animations are not drawn here.</summary>
+        public void Play(string stateName) { }
     }
 
     public class AudioSource : Behaviour
@@ -155,8 +155,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime { get; internal set; } = 1 / 60f;
-        public static float fixedDeltaTime => 0.02f;
-        public static float time => (float)Host.time;
     }
 
     public enum SystemLanguage { English, Korean }
@@ -219,6 +217,5 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
     }
 }

@@ -222,7 +222,6 @@ namespace UnityEngine
         }
         public Transform transform => gameObject.transform;
         public override string name { get => owner.name; set => owner.name = value; }
-        public string tag => owner.tag;
 
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
@@ -353,11 +352,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value.x, value.y, value.z);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
         public Vector3 right => rotation * Vector3.right;

@@ -212,7 +212,7 @@ public class BulletTests : PlayTest
         at = bullet.transform.position;
         Run("wait 0.0167");
         Vector3 step = bullet.transform.position - at;
-        Player.transform.position = bullet.transform.position + step / step.magnitude;
+        Player.transform.position = bullet.transform.position + step * (1 / step.magnitude);
         LastSeen(bullet, 60);
         Assert.False(bullet.activeSelf);
         Assert.Equal(4, Hearts());
