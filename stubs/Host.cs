@@ -41,7 +41,7 @@ namespace UnityEngine
             }
             foreach (GameObject g in objects.ToArray())
             {
-                if (g.activeInHierarchy && !g.destroyed) Changed(g, false);
+                if (g.transform.parent == null && g.activeSelf && !g.destroyed) Changed(g, false);
             }
         }
 

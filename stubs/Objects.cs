@@ -37,9 +37,8 @@ namespace UnityEngine
         public override string ToString() => name;
 
         /// <summary>Copies a game object with its children and components; fields pointing inside the copy point at the copy.</summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject source)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             source.Check();
             var map = new Dictionary<Object, Object>();
             GameObject copy = source.CloneTree(null, map);
@@ -49,7 +48,7 @@ namespace UnityEngine
                 if (pair.Value is Component c) Remap(c, map);
             }
             Host.Changed(copy, false);
-            return original is GameObject ? copy as T : map[original] as T;
+            return copy;
         }
 
         static void Remap(Component c, Dictionary<Object, Object> map)
@@ -79,8 +78,7 @@ namespace UnityEngine
         /// <summary>Destroys a game object and its children at the end of the frame.</summary>
         public static void Destroy(Object o)
         {
-            GameObject g = o as GameObject ?? (o as Component)?.gameObject;
-            if (g != null) Host.pendingDestroy.Add(g);
+            if (o is GameObject g) Host.pendingDestroy.Add(g);
         }
     }
 
@@ -225,9 +223,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
 
         internal virtual Component Clone() => (Component)MemberwiseClone();
     }

@@ -9,10 +9,8 @@ public abstract class GameTest : StartTest
 {
     protected static int Int(string key) => EncryptedPlayerPrefs.GetInt(key);
     protected static float Float(string key) => EncryptedPlayerPrefs.GetFloat(key);
-    protected static void Set(string key, int value) => EncryptedPlayerPrefs.SetInt(key, value);
-    protected static void Coins(int shown) => Set("Coin", shown * 17645);
+    protected static void Coins(int shown) => Save("Coin", shown * 17645);
     protected static bool On(string path) => Find(path).activeSelf;
-    protected static string Shown(string path) => Get<Text>(path).text;
     protected static bool Drawn(string path) => Get<SpriteRenderer>(path).enabled;
 }
 
@@ -86,12 +84,12 @@ public class MenuTests : GameTest
     public void RecordsShowSavedValues()
     {
         Load("Main");
-        Set("BestTimer", 125);
-        Set("TotalTimer", 3605);
-        Set("BestCoin", 7 * 17645);
-        Set("TotalCoin", 12 * 17645 + 100);
-        Set("PlayCount", 4);
-        Set("TotalPerfect", 2);
+        Save("BestTimer", 125);
+        Save("TotalTimer", 3605);
+        Save("BestCoin", 7 * 17645);
+        Save("TotalCoin", 12 * 17645 + 100);
+        Save("PlayCount", 4);
+        Save("TotalPerfect", 2);
         Run("tap 레코드");
         string[] texts = { "bestTime", "totalTime", "bestCoin", "totalCoin", "playCount", "perfectCount" };
         Assert.Equal(new[] { "2 : 05", "60 : 05", "7", "12", "4", "2" }, texts.Select(Shown));
@@ -347,7 +345,7 @@ public class ShopTests : GameTest
     public void CheckSelectsAnOwnedCharacterOnly()
     {
         Load("Main");
-        Set("isPurchasedCharacters2", 1);
+        Save("isPurchasedCharacters2", 1);
         Run("tap ShopButton", "tap 캐릭터 버튼", "tap Item 3/체크");
         Assert.Equal(2, Int("isSelectedCharacter"));
         Assert.True(Drawn("Item 3/체크"));
@@ -392,7 +390,7 @@ public class RuleTests : GameTest
         Assert.All(Enumerable.Range(0, 10), i => Assert.Equal(2, Int("isPurchasedPattern" + i) + Int("isCheckedPattern" + i)));
         Assert.Equal(0, Int("isPurchasedPattern10"));
         Assert.Equal(1, Int("isPurchasedCharacters0"));
-        Set("isCheckedPattern3", 0);
+        Save("isCheckedPattern3", 0);
         Load("Main");
         Assert.Equal(0, Int("isCheckedPattern3"));
     }
@@ -413,7 +411,7 @@ public class RuleTests : GameTest
     public void AdCheckShowsBannerOnlyBelowZero()
     {
         Load("Main");
-        Set("AdvCounter", 1);
+        Save("AdvCounter", 1);
         Run("wait 2.1");
         Assert.Equal(0, Int("AdvCounter"));
         Assert.False(On("AdBanner"));
@@ -427,7 +425,7 @@ public class RuleTests : GameTest
     {
         Load("Main");
         Coins(1500);
-        Set("isPurchasedCharacters2", 1);
+        Save("isPurchasedCharacters2", 1);
         Run("tap Option", "tap Option_M", "tap OptionOff", "tap ShopButton", "tap 상점페이지버튼 우", "tap Item 5/구매버튼 1", "tap 구매확정",
             "tap 상점페이지버튼 좌", "tap Item 1/체크", "tap 캐릭터 버튼", "tap Item 3/체크", "tap ShopReturn");
         foreach (var (mode, control) in new[] { ("UnFixed", "DPadWarp"), ("Relat", "RelativeDrag"), ("Follow", "TouchDrag") })

@@ -10,7 +10,6 @@ public abstract class PlayTest : StartTest
 {
     protected static Turret Turret => Get<Turret>("터렛");
     protected static GameObject Player => Find("Player");
-    protected static string Text(string name) => Get<Text>(name).text;
     protected static void Hit() => Player.SendMessage("Attacked");
 
     /// <summary>Puts the player out of every bullet's reach (bullets go back to their pool 30 units from the turret).</summary>
@@ -45,12 +44,6 @@ public abstract class PlayTest : StartTest
         Hit();
     }
 
-    protected static void Save(string key, int value)
-    {
-        EncryptedPlayerPrefs.keys = Enumerable.Range(0, 5).Select(i => "KEY_PLACEHOLDER_" + i).ToArray();
-        EncryptedPlayerPrefs.SetInt(key, value);
-    }
-
     protected static int Saved(string key) => EncryptedPlayerPrefs.GetInt(key, -1);
 }
 
@@ -65,16 +58,16 @@ public class StageTests : PlayTest
         Assert.Equal((10, 0), (Turret.level, Turret.pattern));
         Run("wait 0.2");
         Assert.InRange(Turret.pattern, 1, 10);
-        Assert.Equal("Level 1\nStage 1", Text("sLevel"));
+        Assert.Equal("Level 1\nStage 1", Shown("sLevel"));
         Run("wait 4");
-        Assert.Equal("17%", Text("percent"));
+        Assert.Equal("17%", Shown("percent"));
 
         Assert.True(Until(() => Turret.level == 20, 25));
         Assert.Contains("sound clear", Printed);
-        Assert.Equal("Level 2\nStage 2", Text("sLevel"));
+        Assert.Equal("Level 2\nStage 2", Shown("sLevel"));
         Run("wait 0.6");
         Turret.SendMessage("OpenReport");
-        Assert.Equal(("3", "5"), (Text("coin"), Text("bonus")));
+        Assert.Equal(("3", "5"), (Shown("coin"), Shown("bonus")));
     }
 
     [Fact]
@@ -88,11 +81,11 @@ public class StageTests : PlayTest
         Run("tap Resurrect/싫어요");
 
         Assert.True(Find("Report").activeSelf);
-        int coin = int.Parse(Text("coin")), seconds = int.Parse(Text("stimer"));
+        int coin = int.Parse(Shown("coin")), seconds = int.Parse(Shown("stimer"));
         Assert.InRange(coin, 4, 8);
-        Assert.Equal("5", Text("bonus"));
-        Assert.Equal("2 | 2", Text("stage"));
-        Assert.Equal($"0 : {seconds:00}", Text("timer"));
+        Assert.Equal("5", Shown("bonus"));
+        Assert.Equal("2 | 2", Shown("stage"));
+        Assert.Equal($"0 : {seconds:00}", Shown("timer"));
         Assert.Equal((seconds, seconds, 2, 1), (Saved("BestTimer"), Saved("TotalTimer"), Saved("BestStage"), Saved("TotalPerfect")));
         Assert.Equal((coin + 5, coin + 5), (Saved("Coin") / 17645, Saved("TotalCoin") / 17645));
         Assert.Equal(Saved("Coin"), Saved("BestCoin"));
@@ -145,7 +138,7 @@ public class StageTests : PlayTest
         Assert.True(Until(() => Turret.level == 20, 25));
         Run("wait 0.6");
         Turret.SendMessage("OpenReport");
-        Assert.Equal(("3", "0"), (Text("coin"), Text("bonus")));
+        Assert.Equal(("3", "0"), (Shown("coin"), Shown("bonus")));
     }
 
     [Fact]
@@ -155,7 +148,7 @@ public class StageTests : PlayTest
         Aside();
         Run("wait 15");
         Turret.SendMessage("OpenReport");
-        Assert.Equal(("0", "1 | 1"), (Text("coin"), Text("stage")));
+        Assert.Equal(("0", "1 | 1"), (Shown("coin"), Shown("stage")));
     }
 }
 
@@ -284,9 +277,9 @@ public class LifeTests : PlayTest
         LoseAllHearts();
         Assert.True(Find("Resurrect").activeSelf);
         Assert.Equal(0f, Time.timeScale);
-        string clock = Text("stimer");
+        string clock = Shown("stimer");
         Run("wait 1");
-        Assert.Equal(clock, Text("stimer"));
+        Assert.Equal(clock, Shown("stimer"));
 
         Run("tap 광고 말풍선");
         Assert.Contains("ad rewardedVideo", Printed);
@@ -294,7 +287,7 @@ public class LifeTests : PlayTest
         Assert.False(Find("Resurrect").activeSelf);
         Run("wait 6.5");
         Assert.Equal(3, Hearts());
-        Assert.NotEqual(clock, Text("stimer"));
+        Assert.NotEqual(clock, Shown("stimer"));
 
         LoseAllHearts();
         Assert.True(Find("Report").activeSelf);

@@ -37,6 +37,15 @@ public abstract class StartTest : IDisposable
 
     protected static T Get<T>(string path) where T : class => Host.Find(path).GetComponent<T>();
 
+    protected static string Shown(string path) => Get<UnityEngine.UI.Text>(path).text;
+
+    /// <summary>Saves a value as the scripts do, with their key set.</summary>
+    protected static void Save(string key, int value)
+    {
+        EncryptedPlayerPrefs.keys = new[] { "KEY_PLACEHOLDER_0", "KEY_PLACEHOLDER_1", "KEY_PLACEHOLDER_2", "KEY_PLACEHOLDER_3", "KEY_PLACEHOLDER_4" };
+        EncryptedPlayerPrefs.SetInt(key, value);
+    }
+
     public void Dispose()
     {
         Console.SetOut(stdout);
