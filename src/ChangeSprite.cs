@@ -205,7 +205,7 @@ public class ChangeSprite : MonoBehaviour
                 break;
             case "쓸래요":
                 Application.OpenURL("https://play.google.com/store/apps/details?id=com.LanleZa.MissMan");
-                EncryptedPlayerPrefs.SetInt("Coin", EncryptedPlayerPrefs.GetInt("Coin")+8822500);
+                EncryptedPlayerPrefs.SetInt("Coin", (int)System.Math.Min((long)EncryptedPlayerPrefs.GetInt("Coin")+8822500, int.MaxValue));
                 transform.parent.SendMessage("Yes");
                 transform.parent.gameObject.SetActive(false);
                 break;

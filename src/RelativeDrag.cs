@@ -35,6 +35,10 @@ public class RelativeDrag : MonoBehaviour
         trn = transform;
         size = trn.localScale.x;
 
+        if (Link == null)
+        {
+            Link = GameObject.FindWithTag("Player");
+        }
         prs = Link.transform;
         r2d = Link.GetComponent<Rigidbody2D>();
         // In any other mode the object deactivates itself in Awake. Its Update then never runs,
@@ -48,8 +52,6 @@ public class RelativeDrag : MonoBehaviour
 
     void Start()
     {
-        // Awake has already dereferenced Link, so this fallback cannot stop an exception thrown
-        // there.
         if (Link == null)
         {
             Link = GameObject.FindWithTag("Player");

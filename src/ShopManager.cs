@@ -194,8 +194,8 @@ public class ShopManager : MonoBehaviour {
             slot[index % 6].transform.Find("체크").GetComponent<SpriteRenderer>().enabled = isCheckedPattern[index];
             EncryptedPlayerPrefs.SetInt("isCheckedPattern" + index, isCheckedPattern[index] ? 1 : 0);
         } else {
-            if (wanring.activeSelf)StopCoroutine(ShowWarning()); 
-            StartCoroutine(ShowWarning());
+            if (wanring.activeSelf || wanringEng.activeSelf)StopCoroutine("ShowWarning"); 
+            StartCoroutine("ShowWarning");
         }
     }
 
@@ -312,7 +312,7 @@ public class ShopManager : MonoBehaviour {
             EncryptedPlayerPrefs.SetInt("Coin", coin);
             itemNameText[7].text = coin / 17645 + string.Empty;
             EncryptedPlayerPrefs.SetInt("isPurchasedCharacters" + index, 1);
-            EncryptedPlayerPrefs.SetInt("isSelectedCharacter", 0);
+            EncryptedPlayerPrefs.SetInt("isSelectedCharacter", selectedCharacter);
             isPurchasedCharacters[index] = true;
             ShowListCharacters();
         }

@@ -29,6 +29,8 @@ public class TouchDrag : MonoBehaviour
 		trn = transform;
         // The object's starting x scale also multiplies the movement speed.
         size = trn.localScale.x;
+        if (Link == null)
+            Link = GameObject.FindWithTag("Player");
 		prs = Link.transform;
         r2d = Link.GetComponent<Rigidbody2D>();
         if (EncryptedPlayerPrefs.GetInt("LRW", 0) != 3)

@@ -282,9 +282,10 @@ public class Turret : MonoBehaviour {
 
 		if(!MainScene) {
 			StartCoroutine("ShowLevel");
-			// PlusMax is sent only when the new level is 20, 40, 60, 80 or 100.
+			// PlusMax is sent only when the new level is 20, 40, 60, 80 or 100, once each: after level
+			// stops at 100, istage runs ahead of it.
 			for(int i = 20; i < 101; i+=20) {
-				if(level == i) {
+				if(level == i && istage == level) {
 					player.SendMessage("PlusMax", SendMessageOptions.DontRequireReceiver);
 					break;
 				}
@@ -296,9 +297,13 @@ public class Turret : MonoBehaviour {
 		
 		// Picks the next pattern. Each pass sets overpattern to 8 and subtracts one for every slot
 		// of the last-eight list that differs from the candidate, so it ends at the number of
-		// times the candidate appeared recently. The loop only exits on 0, so more than eight
-		// eligible patterns must exist or it never ends. isList is never changed here.
-		int overpattern = 3, isOver = 0, isList = 0;
+		// times the candidate appeared recently. The loop only exits on 0. With n eligible
+		// patterns, only the last n - 1 picks count, so eight or fewer can still be drawn.
+		// isList is never changed here.
+		int overpattern = 3, isOver = 0, isList = 0, recent = -1;
+		for(int i = 0; i < patternMax; i++) {
+			if((MainScene || isCheckedPattern[i]) && (i != 18 || level >= 40)) recent++;
+		}
 		while(overpattern != 0 && isList != 1) {
 			overpattern = 8;
 				isOver = Random.Range(1, patternMax + 1);
@@ -313,7 +318,7 @@ public class Turret : MonoBehaviour {
 					overpattern += 1;
 				}
 				for(int j = 0; j < 8; j++) {
-					if(overpatternlist[j] != isOver) {
+					if(overpatternlist[j] != isOver || (overlistindex + 7 - j) % 8 >= recent) {
 						overpattern--;
 					}
 				}
@@ -400,8 +405,8 @@ public class Turret : MonoBehaviour {
 			EncryptedPlayerPrefs.SetInt("BestStage", istage / 10);
 		}
 
-		EncryptedPlayerPrefs.SetInt("Coin", EncryptedPlayerPrefs.GetInt("Coin") + (icoin + ibonus));
-		EncryptedPlayerPrefs.SetInt("TotalCoin", EncryptedPlayerPrefs.GetInt("TotalCoin") + (icoin + ibonus));
+		EncryptedPlayerPrefs.SetInt("Coin", (int)System.Math.Min((long)EncryptedPlayerPrefs.GetInt("Coin") + (icoin + ibonus), int.MaxValue));
+		EncryptedPlayerPrefs.SetInt("TotalCoin", (int)System.Math.Min((long)EncryptedPlayerPrefs.GetInt("TotalCoin") + (icoin + ibonus), int.MaxValue));
 		timer.text = (int)(ftimer / 60) + " : " + sseconds;
 		EncryptedPlayerPrefs.SetInt("TotalTimer", EncryptedPlayerPrefs.GetInt("TotalTimer", 0) + (int)ftimer);
 		stage.text = (level / 10) + " | " + (istage / 10);

@@ -278,6 +278,8 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingAPatternAndACharacterThroughConfirm()
     {
+        Save("isPurchasedCharacters2", 1);
+        Save("isSelectedCharacter", 2);
         Load("Main");
         Coins(2500);
         Run("tap ShopButton", "tap 상점페이지버튼 우", "tap Item 5/구매버튼 1");
@@ -292,6 +294,8 @@ public class ShopTests : GameTest
         Run("tap 구매확정");
         Assert.Equal(0, Int("Coin"));
         Assert.Equal(1, Int("isPurchasedCharacters1"));
+        Assert.Equal(2, Int("isSelectedCharacter"));
+        Assert.True(Drawn("Item 3/체크"));
     }
 
     [Fact]

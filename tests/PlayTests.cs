@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -126,6 +127,33 @@ public class StageTests : PlayTest
             Assert.DoesNotContain(picks[i], picks.Skip(Math.Max(0, i - 8)).Take(Math.Min(i, 8)));
         }
         Assert.Equal(new[] { 5, 6, 6, 7, 7, 8, 8, 9, 9 }, stages.Where(s => s.Key < 100).Select(s => s.Value.hearts));
+    }
+
+    [Fact]
+    public void WithThreePatternsOnEachPickAvoidsTheLastTwo()
+    {
+        int[] chosen = { 3, 5, 7 };
+        Save("isPurchasedPattern0", 1);
+        foreach (int p in chosen) Save("isCheckedPattern" + (p - 1), 1);
+        Load("Play");
+        Aside();
+        Time.timeScale = 10;
+        int[] picks = new int[6];
+        // A pick that never ends would stop the frames, so they run on another thread with a time limit.
+        bool ended = Task.Run(() =>
+        {
+            for (int i = 0; i < 2000 && Turret.level <= 60; i++)
+            {
+                Run("wait 0.05");
+                if (Turret.level > 0 && Turret.level <= 60) picks[Turret.level / 10 - 1] = Turret.pattern;
+            }
+        }).Wait(TimeSpan.FromSeconds(30));
+        Assert.True(ended, "a pick never ended");
+        for (int i = 0; i < picks.Length; i++)
+        {
+            Assert.Contains(picks[i], chosen);
+            Assert.DoesNotContain(picks[i], picks.Skip(Math.Max(0, i - 2)).Take(Math.Min(i, 2)));
+        }
     }
 
     [Fact]
@@ -348,6 +376,17 @@ public class ControlTests : PlayTest
         Assert.Equal(2.2f, saved, 3);
         object script = Find(control.Name).GetComponent<MonoBehaviour>();
         Assert.Equal(saved, (float)control.GetField("speedMagnification").GetValue(script));
+    }
+
+    [Fact]
+    public void AnUnlinkedRelativeDragFindsThePlayer()
+    {
+        Save("LRW", 4);
+        Load("Play");
+        Find("RelativeDrag").SetActive(false);
+        new GameObject("Unlinked").AddComponent<RelativeDrag>();
+        Run("touch 0 0", "drag 1 0", "release");
+        Assert.True(Player.transform.position.x > 0.2f, "x " + Player.transform.position.x);
     }
 
     [Fact]
