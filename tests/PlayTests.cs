@@ -130,7 +130,7 @@ public class StageTests : PlayTest
     }
 
     [Fact]
-    public void WithThreePatternsOnEachPickAvoidsTheLastTwo()
+    public async Task WithThreePatternsOnEachPickAvoidsTheLastTwo()
     {
         int[] chosen = { 3, 5, 7 };
         Save("isPurchasedPattern0", 1);
@@ -140,15 +140,16 @@ public class StageTests : PlayTest
         Time.timeScale = 10;
         int[] picks = new int[6];
         // A pick that never ends would stop the frames, so they run on another thread with a time limit.
-        bool ended = Task.Run(() =>
+        Task frames = Task.Run(() =>
         {
             for (int i = 0; i < 2000 && Turret.level <= 60; i++)
             {
                 Run("wait 0.05");
                 if (Turret.level > 0 && Turret.level <= 60) picks[Turret.level / 10 - 1] = Turret.pattern;
             }
-        }).Wait(TimeSpan.FromSeconds(30));
-        Assert.True(ended, "a pick never ended");
+        });
+        Assert.True(await Task.WhenAny(frames, Task.Delay(30000)) == frames, "a pick never ended");
+        await frames;
         for (int i = 0; i < picks.Length; i++)
         {
             Assert.Contains(picks[i], chosen);
