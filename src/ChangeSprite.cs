@@ -18,8 +18,6 @@ public class ChangeSprite : MonoBehaviour
     public AudioSource eff;
 
     public ShopManager sm;
-
-    static System.Collections.Generic.Dictionary<string, int> mb;
     
     void Awake()
     {
@@ -86,7 +84,7 @@ public class ChangeSprite : MonoBehaviour
                         {
                             // Sound settings are read on every click: srEFF turns the effect on by
                             // default, and effControl defaults to 0.5 volume.
-                            eff.enabled = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1 ? true : false;
+                            eff.enabled = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1;
                             eff.volume = EncryptedPlayerPrefs.GetFloat("effControl", 0.5f);
                             if (eff.enabled)
                             {

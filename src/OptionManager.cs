@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 
@@ -23,7 +22,6 @@ public class OptionManager : MonoBehaviour
     public AudioSource bgmSource;
     public AudioSource effs;
     public GameObject TiltPivot;
-    private static Dictionary<string, int> md;
 
     private void Awake()
     {
@@ -42,9 +40,9 @@ public class OptionManager : MonoBehaviour
         EncryptedPlayerPrefs.keys[4] = "KEY_PLACEHOLDER_4";
 
         // Missing toggles default to 1 (on), and any stored value other than 1 counts as off.
-        bgm = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1 ? true : false;
-        eff = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1 ? true : false;
-        vib = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1 ? true : false;
+        bgm = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1;
+        eff = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1;
+        vib = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1;
         // selectedMode indexes both the LRW sprite array and the "LRWSensitive" key suffix, so it
         // must stay within LRW's length.
         selectedMode = EncryptedPlayerPrefs.GetInt("LRW", 0);
@@ -148,9 +146,9 @@ public class OptionManager : MonoBehaviour
         vct3.x -= 3.15f;
         effControl.transform.position = vct3;
 
-        srBgm.enabled = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1 ? true : false;
-        srEff.enabled = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1 ? true : false;
-        srVib.enabled = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1 ? true : false;
+        srBgm.enabled = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1;
+        srEff.enabled = EncryptedPlayerPrefs.GetInt("srEFF", 1) == 1;
+        srVib.enabled = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1;
 
         // Each control mode has its own sensitivity key, "LRWSensitive" followed by the mode
         // number, and shows 2 when the key is unset.

@@ -38,7 +38,7 @@ public class Player : MonoBehaviour
         strn = Shield.transform;
         strr = Shield.GetComponent<SpriteRenderer>();
 
-        vib = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1 ? true : false;
+        vib = EncryptedPlayerPrefs.GetInt("srVIB", 1) == 1;
         sel = EncryptedPlayerPrefs.GetInt("LRW", 0);
         // The revival flag is cleared at scene start, so each run gets one revival offer before
         // the report is shown.

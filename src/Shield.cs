@@ -28,7 +28,7 @@ public class Shield : MonoBehaviour
             GetComponent<SpriteRenderer>().sprite = image[temp];
 
             bgm = GetComponent<AudioSource>();
-            bgm.enabled = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1 ? true : false;
+            bgm.enabled = EncryptedPlayerPrefs.GetInt("srBGM", 1) == 1;
             // This uses the same stored slider value that OptionManager writes, applied directly
             // as the volume.
             bgm.volume = EncryptedPlayerPrefs.GetFloat("bgmControl", 0.5f);

@@ -35,11 +35,11 @@ public class ShopManager : MonoBehaviour {
         isPurchasedCharacters = new bool[characterName.Length];
         isCheckedPattern = new bool[patternName.Length];
         for (int i = 0; i < patternName.Length; i++) {
-            isPurchasedPattern[i] = EncryptedPlayerPrefs.GetInt("isPurchasedPattern" + i, 0) == 1 ? true : false;
-            isCheckedPattern[i] = EncryptedPlayerPrefs.GetInt("isCheckedPattern" + i, 0) == 1 ? true : false;
+            isPurchasedPattern[i] = EncryptedPlayerPrefs.GetInt("isPurchasedPattern" + i, 0) == 1;
+            isCheckedPattern[i] = EncryptedPlayerPrefs.GetInt("isCheckedPattern" + i, 0) == 1;
         }
         for (int i = 0; i < characterName.Length; i++) {
-            isPurchasedCharacters[i] = EncryptedPlayerPrefs.GetInt("isPurchasedCharacters" + i, 0) == 1 ? true : false;
+            isPurchasedCharacters[i] = EncryptedPlayerPrefs.GetInt("isPurchasedCharacters" + i, 0) == 1;
         }
         selectedCharacter = EncryptedPlayerPrefs.GetInt("isSelectedCharacter", 0);
         // This is the zero-based index of the last page. With 12 patterns, 12 / 6 = 2, minus 1
@@ -55,7 +55,7 @@ public class ShopManager : MonoBehaviour {
         // ChangeMode scales the images to 1.5 for characters. Reopening always starts in pattern
         // mode, so the scale goes back to 1.
         for (int i = 0; i < 6; i++) {
-            itemImage[i].transform.localScale = Vector3.one * 1f;
+            itemImage[i].transform.localScale = Vector3.one;
         }
         coin = EncryptedPlayerPrefs.GetInt("Coin", 0);
         // The shown coin count is the stored value divided by 17645. A pattern costs 26467500
@@ -152,7 +152,7 @@ public class ShopManager : MonoBehaviour {
                 slot[i].SetActive(true);
                 // Only the single selected character gets a check mark. Bought characters get a
                 // clickable check.
-                pos.Find("체크").GetComponent<SpriteRenderer>().enabled = (page * 6 + i) == selectedCharacter ? true : false;
+                pos.Find("체크").GetComponent<SpriteRenderer>().enabled = (page * 6 + i) == selectedCharacter;
                 pos.Find("체크").GetComponent<BoxCollider>().enabled = isPurchasedCharacters[page * 6 + i];
                 if (korean)
                 {
@@ -241,7 +241,7 @@ public class ShopManager : MonoBehaviour {
         GameObject.Find("캐릭터 버튼").SendMessage("ChangePC", pMode, SendMessageOptions.DontRequireReceiver);
         if (pMode) {
             for (int i = 0; i < 6; i++) {
-                itemImage[i].transform.localScale = Vector3.one * 1f;
+                itemImage[i].transform.localScale = Vector3.one;
             }
             ShowListPattern();
         } else {
@@ -325,7 +325,7 @@ public class ShopManager : MonoBehaviour {
     public IEnumerator ShowShield(int index1, int index2) {
         if (!pMode) {
             shield.enabled = true;
-            shield.transform.position = slot[index1 - 1].transform.Find("이미지").transform.position;
+            shield.transform.position = slot[index1 - 1].transform.Find("이미지").position;
             shield.sprite = shield.GetComponent<Shield>().image[index2];
             shield.GetComponent<Shield>().numb = index2;
             yield return new WaitForSeconds(1f);

@@ -141,7 +141,7 @@ public class Turret : MonoBehaviour {
 		} else {
 			isCheckedPattern = new bool[patternMax];
 			for (int i = 0; i < patternMax; i++) {
-				isCheckedPattern [i] = (EncryptedPlayerPrefs.GetInt ("isCheckedPattern"+i, 0) == 1 ? true : false);
+				isCheckedPattern [i] = EncryptedPlayerPrefs.GetInt ("isCheckedPattern"+i, 0) == 1;
 			}
 		}
 		SetVolume();
@@ -179,7 +179,7 @@ public class Turret : MonoBehaviour {
 	}
 
 	void SetVolume() {
-		bgm.enabled = (EncryptedPlayerPrefs.GetInt ("srBGM", 1) == 1 ? true : false);
+		bgm.enabled = EncryptedPlayerPrefs.GetInt ("srBGM", 1) == 1;
 		bgm.volume = EncryptedPlayerPrefs.GetFloat("bgmControl", 0.5f);
 	}
 
@@ -584,7 +584,7 @@ public class Turret : MonoBehaviour {
 		// Only one rotating anchor exists, and pool2 holds exactly one. Bullets are parented to
 		// it, so they turn with it while Rot runs.
 		if(index == 0) {
-			mt = (GameObject)pool2.NewItem();
+			mt = pool2.NewItem();
 			mt.transform.localScale = Vector3.one * 2;
 			StartCoroutine("Rot", mt);
 		}
@@ -688,11 +688,11 @@ public class Turret : MonoBehaviour {
 		} else {
 			// The anchors are plain GameObjects, not pooled, so they must be destroyed here or
 			// they accumulate across stages.
-			Destroy(up1.gameObject);
-			Destroy(up2.gameObject);
-			Destroy(down1.gameObject);
-			Destroy(down2.gameObject);
-			Destroy(axis.gameObject);
+			Destroy(up1);
+			Destroy(up2);
+			Destroy(down1);
+			Destroy(down2);
+			Destroy(axis);
 			StartCoroutine("Next");
 		}
 	}
@@ -908,7 +908,7 @@ public class Turret : MonoBehaviour {
 				}
 				memTan.transform.parent = trn;
 				memTan.SendMessage("MoveDown99", (trn.up * 10), SendMessageOptions.DontRequireReceiver);
-				StartCoroutine(MiddleTurret(memTan, i == 0?true:false));
+				StartCoroutine(MiddleTurret(memTan, i == 0));
 			}
 			// index is set once here and never incremented afterwards, so the middle turrets spawn
 			// only on the first tick.
@@ -1150,13 +1150,13 @@ public class Turret : MonoBehaviour {
 			trn.rotation = Quaternion.identity;
 		}
 		if(index == 0) {
-			memTan = (GameObject)pool3.NewItem();
+			memTan = pool3.NewItem();
 			// Agents enter from x = ±17.86 and slide inward at speed 10.
 			memTan.transform.position = new Vector3(-17.86f, 0, 0);
 			memTan.SendMessage("MoveDown99", Vector3.right * 10, SendMessageOptions.DontRequireReceiver);
 			StartCoroutine("Agent", memTan);
 
-			memTan = (GameObject)pool3.NewItem();
+			memTan = pool3.NewItem();
 			memTan.transform.position = new Vector3(17.86f, 0, 0);
 			memTan.SendMessage("MoveDown99", Vector3.right * -10, SendMessageOptions.DontRequireReceiver);
 			StartCoroutine("Agent", memTan);
@@ -1245,7 +1245,7 @@ public class Turret : MonoBehaviour {
 		g.SendMessage ("Move", Vector3.zero);
 		// The one-argument form aims from the turret's position, not the bullet's. getAngle
 		// returns Atan2(dx, dy), so (sin, cos) of it is the unit vector toward the player.
-		float angle = getAngle(trn.transform.position.x, trn.transform.position.y, player.transform.position.x, player.transform.position.y);
+		float angle = getAngle(trn.position.x, trn.position.y, player.transform.position.x, player.transform.position.y);
 		g.SendMessage("Move", new Vector3(Mathf.Sin(angle), Mathf.Cos(angle))*(Random.Range(8.0f, 8.0f+(level*.05f))));
 	}
 
@@ -1619,7 +1619,7 @@ public class Turret : MonoBehaviour {
 	}
 
 	IEnumerator AgentAttack(Transform trs, Transform target) {
-		GameObject g = (GameObject)pool2.NewItem ();
+		GameObject g = pool2.NewItem ();
 		Transform trr = g.transform;
 		trr.position = trs.position;
 		trr.rotation = trs.rotation;
@@ -1653,7 +1653,7 @@ public class Turret : MonoBehaviour {
 			s.transform.parent = trs;
 			s.SendMessage("MoveDown99", trs.right * i);
 		}
-		bool r = (Random.Range (0, 2) == 0 ? true : false);
+		bool r = Random.Range (0, 2) == 0;
 		while(true) {
 			if (r) {
 				trs.Rotate (0, 0, 6);

@@ -102,7 +102,6 @@ namespace UnityEngine
             get { Check(); return (Transform)components[0]; }
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
