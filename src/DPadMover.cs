@@ -86,8 +86,8 @@ public class DPadMover : MonoBehaviour {
             r2d.velocity = new Vector3(tempA * speedMagnification, tempB * speedMagnification, 0);
 
             float angleL = getAngle(defaultPosition.x, defaultPosition.y, trn.position.x, trn.position.y);
-            // 57.29578 converts radians to degrees. Finger up gives 180 and finger right gives 90.
-            prs.rotation = Quaternion.Euler(0, 0, -angleL * 57.29578f + 180);
+            // Finger up gives 180 and finger right gives 90.
+            prs.rotation = Quaternion.Euler(0, 0, -angleL * Mathf.Rad2Deg + 180);
         }
         else
         {
@@ -98,7 +98,7 @@ public class DPadMover : MonoBehaviour {
             // speed, size times the sensitivity.
             trn.position = defaultPosition + new Vector2(Mathf.Sin(tempR), Mathf.Cos(tempR)) * size;
             r2d.velocity = new Vector3(Mathf.Sin(tempR) * speedMagnification * size, Mathf.Cos(tempR) * speedMagnification * size, 0);
-            prs.rotation = Quaternion.Euler(0, 0, -tempR * 57.29578f + 180);
+            prs.rotation = Quaternion.Euler(0, 0, -tempR * Mathf.Rad2Deg + 180);
         }
     }
     float getAngle(float x1, float y1, float x2, float y2)

@@ -85,7 +85,7 @@ public class DPadWarper : MonoBehaviour {
             r2d.velocity = new Vector3(tempA * speedMagnification, tempB * speedMagnification, 0);
 
             float angleL = getAngle(defaultPosition.x, defaultPosition.y, trn.position.x, trn.position.y);
-            prs.rotation = Quaternion.Euler(0, 0, -angleL * 57.29578f + 180);
+            prs.rotation = Quaternion.Euler(0, 0, -angleL * Mathf.Rad2Deg + 180);
         }
         else
         {
@@ -94,7 +94,7 @@ public class DPadWarper : MonoBehaviour {
             float tempR = getAngle(defaultPosition.x, defaultPosition.y, CurPos.x, CurPos.y);
             trn.position = defaultPosition + new Vector2(Mathf.Sin(tempR), Mathf.Cos(tempR)) * size;
             r2d.velocity = new Vector3(Mathf.Sin(tempR) * speedMagnification * size, Mathf.Cos(tempR) * speedMagnification * size, 0);
-            prs.rotation = Quaternion.Euler(0, 0, -tempR * 57.29578f + 180);
+            prs.rotation = Quaternion.Euler(0, 0, -tempR * Mathf.Rad2Deg + 180);
         }
     }
     float getAngle(float x1, float y1, float x2, float y2)

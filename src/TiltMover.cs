@@ -25,8 +25,8 @@ public class TiltMover : MonoBehaviour
         if (EncryptedPlayerPrefs.GetInt("LRW", 0) != 5)
             gameObject.SetActive(false);
 		speedMagnification = EncryptedPlayerPrefs.GetFloat("LRWSensitive" + 5, 10);
-		// -1 is SleepTimeout.NeverSleep. Tilt play has no touches to keep the screen awake.
-		Screen.sleepTimeout = -1;
+		// Tilt play has no touches to keep the screen awake.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
     void Update() //핸드폰 기울기를 이용
     {

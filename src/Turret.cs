@@ -136,8 +136,7 @@ public class Turret : MonoBehaviour {
 			mainplayer = new GameObject();
 			mainplayer.tag = "Player";
 			player = mainplayer;
-			// -2 is Unity's SleepTimeout.SystemSetting.
-			Screen.sleepTimeout = -2;
+			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		} else {
 			isCheckedPattern = new bool[patternMax];
 			for (int i = 0; i < patternMax; i++) {

@@ -188,7 +188,13 @@ namespace UnityEngine
     {
         public static int width => 1366;
         public static int height => 768;
-        public static int sleepTimeout = -2;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 
     public static class Handheld
