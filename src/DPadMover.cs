@@ -106,12 +106,8 @@ public class DPadMover : MonoBehaviour {
         float _x = x2 - x1;
         float _y = y2 - y1;
 
-        float value;
-
         // The arguments are swapped, so the angle is measured clockwise from +y. That is why sin
         // gives x and cos gives y elsewhere.
-        value = Mathf.Atan2(_x, _y);
-
-        return value;
+        return Mathf.Atan2(_x, _y);
     }
 }

@@ -102,11 +102,7 @@ public class DPadWarper : MonoBehaviour {
         float _x = x2 - x1;
         float _y = y2 - y1;
 
-        float value;
-
-        value = Mathf.Atan2(_x, _y);
-
-        return value;
+        return Mathf.Atan2(_x, _y);
     }
     void ShowSR(bool b)
     {

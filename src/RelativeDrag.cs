@@ -108,7 +108,6 @@ public class RelativeDrag : MonoBehaviour
         float y = y2 - y1;
         // Atan2 is given (x, y) rather than (y, x), so the angle is measured from the up axis. The
         // rotation below converts it to degrees and offsets it by 180.
-        float angle = Mathf.Atan2(x, y);
-        return angle;
+        return Mathf.Atan2(x, y);
     }
 }

@@ -21,10 +21,9 @@ public class Shield : MonoBehaviour
         // Objects flagged None skip both the character setup and the following behaviour.
         if (!None)
         {
-            int temp = 0;
             // The selected character indexes both image and audioC, so the two arrays need
             // matching lengths.
-            temp = EncryptedPlayerPrefs.GetInt("isSelectedCharacter", 0);
+            int temp = EncryptedPlayerPrefs.GetInt("isSelectedCharacter", 0);
             GetComponent<SpriteRenderer>().sprite = image[temp];
 
             bgm = GetComponent<AudioSource>();

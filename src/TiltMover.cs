@@ -49,7 +49,6 @@ public class TiltMover : MonoBehaviour
     {
         float ank = x2 - x1;
         float bnk = y2 - y1;
-        float angle = Mathf.Atan2(ank, bnk);
-        return angle;
+        return Mathf.Atan2(ank, bnk);
     }
 }

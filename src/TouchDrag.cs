@@ -98,7 +98,6 @@ public class TouchDrag : MonoBehaviour
     {
         float ank = x2 - x1;
         float bnk = y2 - y1;
-        float angle = Mathf.Atan2(ank, bnk);
-        return angle;
+        return Mathf.Atan2(ank, bnk);
     }
 }

@@ -298,12 +298,11 @@ public class Turret : MonoBehaviour {
 		// of the last-eight list that differs from the candidate, so it ends at the number of
 		// times the candidate appeared recently. The loop only exits on 0. With n eligible
 		// patterns, only the last n - 1 picks count, so eight or fewer can still be drawn.
-		// isList is never changed here.
-		int overpattern = 3, isOver = 0, isList = 0, recent = -1;
+		int overpattern = 3, isOver = 0, recent = -1;
 		for(int i = 0; i < patternMax; i++) {
 			if((MainScene || isCheckedPattern[i]) && (i != 18 || level >= 40)) recent++;
 		}
-		while(overpattern != 0 && isList != 1) {
+		while(overpattern != 0) {
 			overpattern = 8;
 				isOver = Random.Range(1, patternMax + 1);
 				// Outside the main scene, only patterns whose isCheckedPattern flag was saved as 1
@@ -1438,9 +1437,8 @@ public class Turret : MonoBehaviour {
 		while(true) {
 			p14index ++;
 			angle += pangle;
-			float masin = Mathf.Sin(angle);
 			// Circles the turret's position at the moment the coroutine started, with radius 5.
-			trs.position = ttp + new Vector2(masin, Mathf.Cos(angle)) * (left == 0?5:-5);
+			trs.position = ttp + new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * (left == 0?5:-5);
 			yield return new WaitForSeconds(0.03f);
 			// The two windmills use opposite radii, and left 1 fires at phase 10 instead of 0, so
 			// their bursts alternate.
@@ -1684,8 +1682,7 @@ public class Turret : MonoBehaviour {
 		float dy = y2 - y1;
 		
 		//플레이어 방향으로 타겟봤을때 돌아갈 각도
-		float offset = Mathf.Atan2(dx, dy);
-		return offset;
+		return Mathf.Atan2(dx, dy);
 	}
 
 	/// <summary>
