@@ -2,12 +2,12 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Lives are kept as maximum minus pig in units of 142857. Multiplying by pgg converts that to
+/// Lives are kept as maximum minus damage in units of 142857. Multiplying by pgg converts that to
 /// heart count: (714285 - 0) * pgg is about 5.0, so five hearts show at the start.
 /// </summary>
 public class Player : MonoBehaviour
 {
-    int pig;
+    int damage;
     public GameObject Shield;
     float timer = 0;
     public Turret turret;
@@ -86,7 +86,7 @@ public class Player : MonoBehaviour
         {
             // Heart i is lit while the remaining life units exceed i. For example, 571428 * pgg is
             // about 4.0, so hearts 0 to 3 stay on.
-            if ((maximum - pig) * pgg > i)
+            if ((maximum - damage) * pgg > i)
             {
                 lifeSR[i].enabled = true;
             }
@@ -103,7 +103,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public void Attacked()
     {
-        if (maximum <= pig)
+        if (maximum <= damage)
         {
             if (EncryptedPlayerPrefs.GetInt("ADResurrect") == 1)
             {
@@ -120,11 +120,11 @@ public class Player : MonoBehaviour
             {
                 shieldEff.Play();
                 Shield.transform.position = transform.position;
-                turret.SetPigCounter();
+                turret.SetHitCounter();
                 if (vib) Handheld.Vibrate();
                 GameManager.invincible = 466632;
                 // Each hit removes one heart's worth of life, 142857 units.
-                pig += 142857;
+                damage += 142857;
                 timer = 1;
                 StartCoroutine(Invincible());
                 SetLife();
@@ -155,9 +155,9 @@ public class Player : MonoBehaviour
         Transform trs = heart.transform;
         trs.position = transform.position;
         yield return new WaitForSeconds(0.1f);
-        while (Vector2.Distance(trs.position, lifeSR[(int)((maximum - pig) * pgg) - 1].transform.position) > 0.1)
+        while (Vector2.Distance(trs.position, lifeSR[(int)((maximum - damage) * pgg) - 1].transform.position) > 0.1)
         {
-            heart.transform.Translate((lifeSR[(int)((maximum - pig) * pgg) - 1].transform.position - trs.position) * 0.05f);
+            heart.transform.Translate((lifeSR[(int)((maximum - damage) * pgg) - 1].transform.position - trs.position) * 0.05f);
             yield return new WaitForEndOfFrame();
         }
         heart.GetComponent<SpriteRenderer>().enabled = false;

@@ -47,8 +47,8 @@ public class TiltMover : MonoBehaviour
     }
     private float getAngle(float x1, float y1, float x2, float y2) //캐릭터 이동방향쪽으로 회전함
     {
-        float ank = x2 - x1;
-        float bnk = y2 - y1;
-        return Mathf.Atan2(ank, bnk);
+        float dx = x2 - x1;
+        float dy = y2 - y1;
+        return Mathf.Atan2(dx, dy);
     }
 }

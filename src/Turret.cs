@@ -32,7 +32,7 @@ public class Turret : MonoBehaviour {
 	float roundClear, roundCounter;
 	int icoin, ibonus, ibonus2;
 	float ftimer;
-	int pigCounter;
+	int hitCounter;
 
 	public AudioSource bgm;
 	public AudioSource clear;
@@ -252,15 +252,15 @@ public class Turret : MonoBehaviour {
 			icoin += (level / 10) * 17645 * 3;
 			if(level > 0) {
 				clear.Play ();
-				// A stage counts as perfect only if SetPigCounter was never called during it. The
+				// A stage counts as perfect only if SetHitCounter was never called during it. The
 				// counter is reset below for every stage.
-				if (pigCounter == 0) {
+				if (hitCounter == 0) {
 					ibonus += (level / 10) * 17645 * 5;
 					ibonus2++;
 					StartCoroutine ("PerfectAni");
 				}
 			}
-			pigCounter = 0;
+			hitCounter = 0;
 		}
 		istage += 10;
 		trn.position = Vector3.zero;
@@ -298,25 +298,25 @@ public class Turret : MonoBehaviour {
 		// of the last-eight list that differs from the candidate, so it ends at the number of
 		// times the candidate appeared recently. The loop only exits on 0. With n eligible
 		// patterns, only the last n - 1 picks count, so eight or fewer can still be drawn.
-		int overpattern = 3, isOver = 0, recent = -1;
+		int overpattern = 3, candidate = 0, recent = -1;
 		for(int i = 0; i < patternMax; i++) {
 			if((MainScene || isCheckedPattern[i]) && (i != 18 || level >= 40)) recent++;
 		}
 		while(overpattern != 0) {
 			overpattern = 8;
-				isOver = Random.Range(1, patternMax + 1);
+				candidate = Random.Range(1, patternMax + 1);
 				// Outside the main scene, only patterns whose isCheckedPattern flag was saved as 1
 				// can be drawn. The flag for pattern n sits at index n - 1.
-				if(!MainScene && !isCheckedPattern[isOver - 1]) {
+				if(!MainScene && !isCheckedPattern[candidate - 1]) {
 					continue;
 				}
 				// Starting at 9 means the count can never reach 0, so pattern 19 is rejected until
 				// level reaches 40.
-				if(isOver == 19 && level < 40) {
+				if(candidate == 19 && level < 40) {
 					overpattern += 1;
 				}
 				for(int j = 0; j < 8; j++) {
-					if(overpatternlist[j] != isOver || (overlistindex + 7 - j) % 8 >= recent) {
+					if(overpatternlist[j] != candidate || (overlistindex + 7 - j) % 8 >= recent) {
 						overpattern--;
 					}
 				}
@@ -325,9 +325,9 @@ public class Turret : MonoBehaviour {
 		// overpatternlist is a ring of the last eight patterns. It starts as zeros, which never
 		// match, because candidates are 1 to patternMax.
 		overlistindex %= 8;
-		overpatternlist[overlistindex] = isOver;
+		overpatternlist[overlistindex] = candidate;
 		overlistindex ++;
-		pattern = isOver;
+		pattern = candidate;
 		
 		roundCounter = 0;
 		// Stage length in seconds of roundCounter. Level 50 gives 20 + 17.5 = 37.5. This replaces
@@ -367,8 +367,8 @@ public class Turret : MonoBehaviour {
 		}
 	}
 	
-	public void SetPigCounter() {
-		pigCounter ++;
+	public void SetHitCounter() {
+		hitCounter ++;
 	}
 
 	void OpenReport() {
