@@ -1,4 +1,4 @@
-// The jobs of DESIGN.md driven through the start as a user would, then the rules they rest on.
+// The Main scene's jobs driven through the start as a user would, then the rules they rest on.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

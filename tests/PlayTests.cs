@@ -1,4 +1,4 @@
-// Tests of the Play scene's jobs (DESIGN.md "The jobs" 10-17) and the rules they rest on, run through the start.
+// Tests of the Play scene: stages, patterns, bullets, lives, revive, report, controls and character, and the rules they rest on, run through the start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
