@@ -153,11 +153,12 @@ public class Player : MonoBehaviour
     {
         heart.GetComponent<SpriteRenderer>().enabled = true;
         Transform trs = heart.transform;
+        Transform slot = lifeSR[(int)((maximum - damage) * pgg) - 1].transform;
         trs.position = transform.position;
         yield return new WaitForSeconds(0.1f);
-        while (Vector2.Distance(trs.position, lifeSR[(int)((maximum - damage) * pgg) - 1].transform.position) > 0.1)
+        while (Vector2.Distance(trs.position, slot.position) > 0.1)
         {
-            heart.transform.Translate((lifeSR[(int)((maximum - damage) * pgg) - 1].transform.position - trs.position) * 0.05f);
+            heart.transform.Translate((slot.position - trs.position) * 0.05f);
             yield return new WaitForEndOfFrame();
         }
         heart.GetComponent<SpriteRenderer>().enabled = false;

@@ -298,8 +298,10 @@ public class LifeTests : PlayTest
         Assert.Equal("", Errors);
     }
 
-    [Fact]
-    public void OutOfHeartsAnAdRevivesOnceWithThreeHearts()
+    [Theory]
+    [InlineData(false, 3)]
+    [InlineData(true, 2)]
+    public void OutOfHeartsAnAdRevivesOnceWithThreeHearts(bool hitWhileTheFirstHeartFlies, int hearts)
     {
         Load("Play");
         Aside();
@@ -314,8 +316,15 @@ public class LifeTests : PlayTest
         Assert.Contains("ad rewardedVideo", Printed);
         Assert.Equal(1, Saved("ADResurrect"));
         Assert.False(Find("Resurrect").activeSelf);
+        if (hitWhileTheFirstHeartFlies)
+        {
+            Run("wait 1.1");
+            Assert.True(Get<SpriteRenderer>("heart").enabled);
+            Hit();
+        }
         Run("wait 6.5");
-        Assert.Equal(3, Hearts());
+        Assert.Equal(hearts, Hearts());
+        Assert.Equal("", Errors);
         Assert.NotEqual(clock, Shown("stimer"));
 
         LoseAllHearts();
